@@ -1,0 +1,22 @@
+namespace Welririx.Billing
+{
+    using System;
+
+    /// <summary>
+    /// Summary description for WinterAverageSchemesPopup.
+    /// </summary>
+    public class WinterAverageSchemesPopup : System.Web.UI.UserControl
+    {
+        #region Event Handlers
+
+        /// <summary>
+        /// Handles the Load event of the Page control.
+        /// </summary>
+        /// <param name="sender">The source of the event.</param>
+        /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
+        protected void Page_Load(object sender, EventArgs e)
+        {
+        }
+        #endregion
+    }
+}
