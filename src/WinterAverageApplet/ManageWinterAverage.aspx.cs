@@ -12,7 +12,7 @@ namespace Welririx.Billing
         /// <summary>
         /// Service definition setup tree.
         /// </summary>
-        protected Welririx.UI.Web.Controls.Tree trServiceDefinitionSetup;
+        protected Welririx.UI.Web.Controls.Tree trWinterAverageSetup;
 
         /// <summary>
         /// Group box holding the setup tree.
@@ -47,7 +47,7 @@ namespace Welririx.Billing
         /// <summary>
         /// Container for the service definition user control.
         /// </summary>
-        protected Welririx.UI.Web.Controls.UserControlContainer uccServiceDefinition;
+        protected Welririx.UI.Web.Controls.UserControlContainer uccWinterAverage;
 
         /// <summary>
         /// Service definition navigation bar.
