@@ -155,7 +155,11 @@ public class SetupJobTests : JobTest
         AddNode(l_iScheme, "Commercial", "Account.Class", 1);
         AddNode(l_iScheme, "Residential", "Account.Class", 2);
         AddNode(l_iScheme, "OTHER", "Account.Class", 3);
+        AddNode(1, "Spare");
         Host.Open(SETUP);
+        Menu("6", "Remove");
+        Host.Answer("Yes");
+        Assert.Equal(new[] { "Rates" }, TreeNodes("Root"));
         Expand("2");
 
         Menu("2", "Remove");
