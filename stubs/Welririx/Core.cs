@@ -274,20 +274,19 @@ namespace Welririx.Core.Data
 
     public enum ComparisonOperator { EqualsTo }
 
-    /// <summary>A where item on a common id, "Table.Column".</summary>
+    /// <summary>
+    /// A where item on a common id, "Table.Column". One database serves every product family, and
+    /// EqualsTo is the one operator, so the item keeps only the common id and the value.
+    /// </summary>
     public class IDOperativeByCommonID
     {
         public IDOperativeByCommonID(string p_sFamily, string p_sCommonId, ComparisonOperator p_Operator, object p_objValue)
         {
-            Family = p_sFamily;
             CommonId = p_sCommonId;
-            Operator = p_Operator;
             Value = p_objValue;
         }
 
-        public string Family { get; private set; }
         public string CommonId { get; private set; }
-        public ComparisonOperator Operator { get; private set; }
         public object Value { get; private set; }
     }
 
