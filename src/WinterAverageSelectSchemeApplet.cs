@@ -202,7 +202,7 @@ namespace Welririx.Billing
                     }
 
                     // If there is no other node, then add the OTHER node WASetup and close this view
-                    if (result.IsSuccess == true)
+                    if (result.IsSuccess == true && (objGridState.SelectedRows.Count > 0 || bHasOtherNode == false))
                     {
                         if (bHasOtherNode == false)
                         {
@@ -447,7 +447,7 @@ namespace Welririx.Billing
                         {
                             foreach (IWASetup objRow in objWASetupDetails)
                             {
-                                if (objRow.NodeName.Equals("OTHER"))
+                                if (objRow.NodeName.Equals(sNodeNameOTHER))
                                 {
                                     p_bHasOtherNode = true;
                                     break;

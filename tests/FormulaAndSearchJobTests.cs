@@ -51,16 +51,20 @@ public class FormulaAndSearchJobTests : JobTest
     [Fact]
     public void SchemeSearch_FindsTheSchemeOfThatNameAndHandsItBack()
     {
-        AddNode(AddNode(1, "Rates"), "Residential", "Account.Class");
+        int l_iRates = AddNode(1, "Rates");
+        AddNode(l_iRates, "Residential", "Account.Class");
         int l_iScheme = AddNode(1, "Residential");
 
         Host.Open("Welririx.Billing.WinterAverageSchemesPopupApplet", "Residential");
         Assert.Equal("Residential", Value("SearchEdit_ebWASetupScheme"));
         Assert.Equal(new[] { l_iScheme.ToString() }, GridColumn("grdWASetupSchemes", "WASetupKey"));
+        Host.Set("SearchEdit_ebWASetupScheme", "Rates");
+        Host.Click("btnSearch");
+        Assert.Equal(new[] { l_iRates.ToString() }, GridColumn("grdWASetupSchemes", "WASetupKey"));
         Host.Rows("grdWASetupSchemes", 1);
         Host.Click("btnSelect");
 
         Assert.Empty(Host.Windows);
-        Assert.Equal(l_iScheme, ((GridState.GridRow)Host.Returned[0]).Cells["WASetupKey"].Value);
+        Assert.Equal(l_iRates, ((GridState.GridRow)Host.Returned[0]).Cells["WASetupKey"].Value);
     }
 }

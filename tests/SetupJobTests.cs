@@ -146,6 +146,8 @@ public class SetupJobTests : JobTest
         Host.Click("button2");
         Menu("3", "Create");
         Assert.Equal(new[] { "Account.District" }, GridColumn("grdWAAccount", "gcNodeSource"));
+        Host.Open("Welririx.Billing.WinterAverageCreateSchemeApplet", "2");
+        Assert.Equal(new[] { "Account.District" }, GridColumn("grdWAAccount", "gcNodeSource"));
     }
 
     [Fact]

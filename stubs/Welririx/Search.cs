@@ -1,6 +1,7 @@
 // Stand-in for the Welririx application framework's search (lookup) applet: opens its page as a modal
-// window, runs the first search when it loads, queries the table that the common ids name with a
-// parameterised where clause, shows the rows in the page's grid and hands the selected row back.
+// window, runs the first search when it loads and again when the user presses search, queries the table
+// that the common ids name with a parameterised where clause, shows the rows in the page's grid and hands
+// the selected row back.
 namespace Welririx.Search
 {
     using System.Collections.Generic;
@@ -57,6 +58,20 @@ namespace Welririx.Search
                 new NpgsqlDataAdapter(l_command).Fill(l_dtRows);
             }
             return l_grid.AddData(l_dtRows);
+        }
+
+        /// <summary>The search button: searches on the search fields (ids SearchEdit_...) the user filled, each on the common id its view names.</summary>
+        public Result Search()
+        {
+            DBOperativeCollection l_dbWhere = new DBOperativeCollection();
+            foreach (EditBox l_field in Page.AllControls().OfType<EditBox>().Where(c => c.ID.StartsWith("SearchEdit_")))
+            {
+                if (l_field.Text.Trim().Length > 0)
+                {
+                    l_dbWhere.Add(new IDOperativeByCommonID(NullDefault.StringDefault, l_field.Attributes["CommonId"], ComparisonOperator.EqualsTo, l_field.Text));
+                }
+            }
+            return PerformSearch(l_dbWhere, false);
         }
 
         /// <summary>Closes the window, handing the selected row to the caller.</summary>

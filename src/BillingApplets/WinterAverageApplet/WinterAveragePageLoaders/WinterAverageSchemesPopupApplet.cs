@@ -117,7 +117,10 @@ namespace Welririx.Billing
         protected override Result PerformSearch(DBOperativeCollection p_dbWhere, bool p_bSubstitute)
         {
             Result res = Result.Success;
-            p_dbWhere = new DBOperativeCollection();  // need to blank out initial query
+            if (null != this.GetStateValue(m_SVWASETUPSCHEMENAME))
+            {
+                p_dbWhere = new DBOperativeCollection();  // need to blank out initial query
+            }
 
             object objValue = this.GetStateValue(m_SVWASETUPSCHEMENAME);
 

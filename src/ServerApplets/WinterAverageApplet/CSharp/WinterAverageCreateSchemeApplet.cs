@@ -332,13 +332,13 @@ namespace Welririx.Billing
 							result += objCompWASetups.LoadChildWASetups(p_iWASetupKey, strLoadMethod);
 							if(result.IsSuccess)
 							{
-								//Only retrieve the NodeNames if there are WASetups loaded
+								//Only retrieve the NodeSources if there are WASetups loaded
 								//otherwise skip this step.
 								if(objCompWASetups.Count > 0)
 								{
 									foreach(IWASetup objWASetup in objCompWASetups)
 									{
-										p_alWAAccountSchemes.Add(objWASetup.NodeName);
+										p_alWAAccountSchemes.Add(objWASetup.NodeSource);
 									}
 								}
 							}
