@@ -60,11 +60,11 @@ namespace Welririx.Search
             return l_grid.AddData(l_dtRows);
         }
 
-        /// <summary>The search button: searches on the search fields (ids SearchEdit_...) the user filled, each on the common id its view names.</summary>
+        /// <summary>The search button: searches on the search fields the user filled, each on the common id its view names.</summary>
         public Result Search()
         {
             DBOperativeCollection l_dbWhere = new DBOperativeCollection();
-            foreach (EditBox l_field in Page.AllControls().OfType<EditBox>().Where(c => c.ID.StartsWith("SearchEdit_")))
+            foreach (EditBox l_field in Page.AllControls().OfType<EditBox>().Where(c => c.Attributes["CommonId"] != null))
             {
                 if (l_field.Text.Trim().Length > 0)
                 {
