@@ -535,7 +535,7 @@ namespace Welririx.Billing
                     if (l_objWASetupDetail != null)
                     {
                         l_objWASetupDetail.WASetupKey = l_iParentKey;
-                        l_objWASetupDetail.NodeSource = ((IWASetup)l_objWASetupCollection[0]).NodeSource;
+                        l_objWASetupDetail.NodeSource = l_objWASetupCollection[0].NodeSource;
                         l_result += CallChildApplet(m_WINTERAVERAGESELECTSCHEMEApplet, new EventDelegate(OnWASetupDetailsClose), l_objWASetupDetail);
                     }
                     else

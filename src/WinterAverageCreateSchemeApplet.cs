@@ -152,7 +152,6 @@ namespace Welririx.Billing
 						GridState gridAccountGrid = GetControlValueContaining(m_ACCOUNTGrid) as GridState;
 						if(gridAccountGrid != null)
 						{
-							string strNodeName = NullDefault.StringDefault;
 							objWASetup.NodeSource = Converter.CastToString(gridAccountGrid.SelectedRows[0].Cells[ "gcNodeSource" ].Value );
 							result += CallChildApplet ( m_WINTERAVERAGESELECTSCHEMEApplet, new EventDelegate ( OnCloseWASetupSelectDetail ), objWASetup );
 						}
@@ -194,7 +193,7 @@ namespace Welririx.Billing
 			if(p_parameters != null && p_parameters.Length > 0)
 			{
 				
-				if(Converter.CastToString(p_parameters[0]).Equals(Converter.CastToString("ChildSave")))
+				if(Converter.CastToString(p_parameters[0]).Equals("ChildSave"))
 				{
 					result += CloseModalView(true, "ChildSave");
 				}

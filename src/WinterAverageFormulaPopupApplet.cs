@@ -247,7 +247,7 @@ namespace Welririx.Billing
             }
             else
             {
-                res = res + new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "NULL  component in CompList in OnClickDeleteFormula().");
+                res = res + new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "NULL  component in CompList in OnClickDeleteFormula().");
             }
 
             return res;
@@ -370,7 +370,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    res = res + new Result(this, (long)ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, "Load Fail of IWelririxEvent in LoadWASetupFormulaGrid().");
+                    res = res + new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, "Load Fail of IWelririxEvent in LoadWASetupFormulaGrid().");
                 }
             }
 

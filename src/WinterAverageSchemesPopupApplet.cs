@@ -96,7 +96,7 @@ namespace Welririx.Billing
             }
             else
             {
-                res = res + new Result(this, (long)ResultCodesApplet.NULLObject, ResultSeverity.Error, "NULL objWASetupSchemeName in InitialLoad().");
+                res = res + new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "NULL objWASetupSchemeName in InitialLoad().");
             }
 
             if (res.IsSuccess)
