@@ -703,7 +703,7 @@ namespace Welririx.Billing
             //check the user selection and continue only if it is yes
             if (objYesNo.Length > 0 && (Converter.CastToString(objYesNo[0])).ToUpper().Equals("YES"))
             {
-                int p_iBranchID = NullDefault.IntDefault;
+                int l_iBranchID = NullDefault.IntDefault;
                 bool l_bhaschid = NullDefault.BoolDefault;
 
                 //create the WASetup detail object
@@ -711,7 +711,7 @@ namespace Welririx.Billing
 
                 if (l_objWASetupDetail != null)
                 {
-                    p_iBranchID = l_objWASetupDetail.BranchKey;
+                    l_iBranchID = l_objWASetupDetail.BranchKey;
 
                     //Check if the record has any child before deleting
                     l_result += l_objWASetupDetail.CheckForChildren(l_objWASetupDetail.WASetupKey, ref l_bhaschid);
@@ -720,9 +720,9 @@ namespace Welririx.Billing
                     {
                         l_result += l_objWASetupDetail.Delete();
 
-                        if (l_result.IsSuccess && p_iBranchID > 1)
+                        if (l_result.IsSuccess && l_iBranchID > 1)
                         {
-                            l_objWASetupDetail.WASetupKey = p_iBranchID;
+                            l_objWASetupDetail.WASetupKey = l_iBranchID;
                             l_result += l_objWASetupDetail.LoadByKey();
 
                             if (l_result.IsSuccess)
@@ -1189,15 +1189,15 @@ namespace Welririx.Billing
         /// <summary>
         /// Disables the Save and Cancel buttons controls.
         /// </summary>
-        /// <param name="p_bDisableFlag"></param>
+        /// <param name="p_bEnableFlag"></param>
         /// <returns></returns>
-        private Result DisableButtonControls(bool p_bDisableFlag)
+        private Result DisableButtonControls(bool p_bEnableFlag)
         {
             Result l_result = Result.Success;
 
             bool l_bFlag = NullDefault.BoolDefault;
 
-            if (p_bDisableFlag)
+            if (p_bEnableFlag)
             {
                 l_bFlag = false;
             }
@@ -1207,7 +1207,7 @@ namespace Welririx.Billing
             }
 
             //Disable the Open/Save/Cancel buttons from the menus as these are not needed for Schemes
-            l_result += Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName(m_NODENAMEEditBox), "enabled", p_bDisableFlag));
+            l_result += Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName(m_NODENAMEEditBox), "enabled", p_bEnableFlag));
             l_result += Page.AddCommand(new CmdSetInternalButtonDisabled(m_SAVEButton, l_bFlag));
 
             if (!CurrentUser.HasAccess(m_ModifyAccess))
@@ -1321,20 +1321,20 @@ namespace Welririx.Billing
         #region DontShowCreateContextMenu
         /// <summary>
         /// this method gets the node source of the child nodes and check if all the WAAccountSchemes are 
-        /// already exist for the selected node. returns p_bDonotCreate - flag to display the create context menu
+        /// already exist for the selected node. returns p_bAllowCreate - flag to display the create context menu
         /// and p_slNodeName - node name to use in create context menu 
         /// </summary>
         /// <param name="p_sNodeID"></param>
         /// <param name="p_sNodeSource"></param>
-        /// <param name="p_bDonotCreate"></param>
+        /// <param name="p_bAllowCreate"></param>
         /// <param name="p_sNodeName"></param>
         /// <returns></returns>
-        private Result DontShowCreateContextMenu(string p_sNodeID, string p_sNodeSource, out bool p_bDonotCreate, out string p_sNodeName)
+        private Result DontShowCreateContextMenu(string p_sNodeID, string p_sNodeSource, out bool p_bAllowCreate, out string p_sNodeName)
         {
             Result l_result = Result.Success;
 
             p_sNodeName = NullDefault.StringDefault;
-            p_bDonotCreate = NullDefault.BoolDefault;
+            p_bAllowCreate = NullDefault.BoolDefault;
 
             ArrayList l_alWAAccountSchemes = new ArrayList();
             int l_iWASetupKey = Converter.CastToInt(p_sNodeID);
@@ -1353,11 +1353,11 @@ namespace Welririx.Billing
                     {
                         if (l_alWAAccountSchemes.Count >= l_dtIWAccountSchemes.Rows.Count)
                         {
-                            p_bDonotCreate = false;
+                            p_bAllowCreate = false;
                         }
                         else
                         {
-                            p_bDonotCreate = true;
+                            p_bAllowCreate = true;
 
                             foreach (DataRow l_drWA in l_dtIWAccountSchemes.Rows)
                             {
@@ -1675,7 +1675,7 @@ namespace Welririx.Billing
         #endregion
         #region SwapWADescriptionPage
 
-        private Result SwapWADescriptionPage(bool p_bControlDisableFlag)
+        private Result SwapWADescriptionPage(bool p_bControlEnableFlag)
         {
             Result l_result = Result.Success;
             string l_sSelectedNodeID = NullDefault.StringDefault;
@@ -1703,7 +1703,7 @@ namespace Welririx.Billing
 
                         GroupArea gaMain = FindControl("gaMain") as GroupArea;
 
-                        l_result += DisablePageControls(gaMain, p_bControlDisableFlag, l_bInterimAverageFlag);
+                        l_result += DisablePageControls(gaMain, p_bControlEnableFlag, l_bInterimAverageFlag);
                     }
 
                 }
@@ -1714,14 +1714,14 @@ namespace Welririx.Billing
                     if (l_result.IsSuccess)
                     {
                         //Disable the Open/Save/Cancel buttons from the menus as these are not needed for Schemes
-                        l_result += Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName(m_NODENAMEEditBox), "enabled", p_bControlDisableFlag));
+                        l_result += Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName(m_NODENAMEEditBox), "enabled", p_bControlEnableFlag));
                         l_result += Page.AddCommand(new CmdSetFocus(GetDecoratedName(m_NODENAMEEditBox)));
                     }
                 }
 
                 if (l_result.IsSuccess)
                 {
-                    l_result += DisableButtonControls(p_bControlDisableFlag);
+                    l_result += DisableButtonControls(p_bControlEnableFlag);
                 }
             }
             else

@@ -327,8 +327,8 @@ namespace Welririx.Billing
 						IWASetupCollection objCompWASetups = this.NewComponent(m_WINTERAVERAGESETUPSMoniker, this.CurrentUser) as IWASetupCollection;
 						if(objCompWASetups != null)
 						{
-							string strLoadMethod = ServerApplication.Strings.LoadLocalString("OTHERNode", this);
-							result += objCompWASetups.LoadChildWASetups(p_iWASetupKey, strLoadMethod);
+							string strOTHERNode = ServerApplication.Strings.LoadLocalString("OTHERNode", this);
+							result += objCompWASetups.LoadChildWASetups(p_iWASetupKey, strOTHERNode);
 							if(result.IsSuccess)
 							{
 								//Only retrieve the NodeSources if there are WASetups loaded
