@@ -936,7 +936,7 @@ namespace Welririx.Billing
         {
             Result l_result = Result.Success;
             string l_sDispMenuName = NullDefault.StringDefault;
-            string l_sNegResult = NullDefault.StringDefault;
+            string l_sOnClickMethod = NullDefault.StringDefault;
             string l_sNodeBranch = NullDefault.StringDefault;
             bool l_bAllowCreate = NullDefault.BoolDefault;
             string l_sContextAction = NullDefault.StringDefault;
@@ -964,8 +964,8 @@ namespace Welririx.Billing
                         l_sContextAction = Core.ServerApplication.Strings.LoadLocalString("CREATE", this);
                     }
 
-                    l_result += GetContextMenuString(p_sNodeName, p_sNodeSource, l_sContextAction, out l_sDispMenuName, out l_sNegResult);
-                    MenuCommand l_Menu = new MenuCommand(l_sDispMenuName, l_sNegResult);
+                    l_result += GetContextMenuString(p_sNodeName, p_sNodeSource, l_sContextAction, out l_sDispMenuName, out l_sOnClickMethod);
+                    MenuCommand l_Menu = new MenuCommand(l_sDispMenuName, l_sOnClickMethod);
 
                     if (l_Menu != null)
                     {
@@ -979,8 +979,8 @@ namespace Welririx.Billing
             {
                 l_sContextAction = Core.ServerApplication.Strings.LoadLocalString("MODIFY", this);
 
-                l_result += GetContextMenuString(p_sNodeName, p_sNodeSource, l_sContextAction, out l_sDispMenuName, out l_sNegResult);
-                MenuCommand l_Menu = new MenuCommand(l_sDispMenuName, l_sNegResult);
+                l_result += GetContextMenuString(p_sNodeName, p_sNodeSource, l_sContextAction, out l_sDispMenuName, out l_sOnClickMethod);
+                MenuCommand l_Menu = new MenuCommand(l_sDispMenuName, l_sOnClickMethod);
                 if (l_Menu != null)
                 {
                     l_ContextMenuCommands.Add(l_Menu);
@@ -989,28 +989,28 @@ namespace Welririx.Billing
 
 
             //Check if the node is allowed to delete. Do not allow to delete the OTHER schemes
-            IWASetupCollection l_objWASetup = NewComponent(m_WINTERAVERAGESETUPSMoniker, CurrentUser) as IWASetupCollection;
+            IWASetupCollection l_objWASetups = NewComponent(m_WINTERAVERAGESETUPSMoniker, CurrentUser) as IWASetupCollection;
 
-            if (l_objWASetup != null)
+            if (l_objWASetups != null)
             {
                 if (p_sParentNodeID != m_ROOTNodeId)
                 {
                     string l_sOTHERNode = Core.ServerApplication.Strings.LoadLocalString("OTHERNode", this);
 
-                    l_result += l_objWASetup.LoadChildWASetups(Converter.CastToInt(p_sParentNodeID), l_sOTHERNode);
+                    l_result += l_objWASetups.LoadChildWASetups(Converter.CastToInt(p_sParentNodeID), l_sOTHERNode);
 
                     if (l_result.IsSuccess)
                     {
-                        foreach (IWASetup l_objWAScheme in l_objWASetup)
+                        foreach (IWASetup l_objWAScheme in l_objWASetups)
                         {
-                            if (p_sNodeName != l_sOTHERNode || (p_sNodeName == l_sOTHERNode && l_objWASetup.Count == 1))
+                            if (p_sNodeName != l_sOTHERNode || (p_sNodeName == l_sOTHERNode && l_objWASetups.Count == 1))
                             {
                                 if (CurrentUser.HasAccess(m_RemoveAccess))
                                 {
                                     l_sContextAction = Core.ServerApplication.Strings.LoadLocalString("REMOVE", this);
 
-                                    l_result += GetContextMenuString(p_sNodeName, p_sNodeSource, l_sContextAction, out l_sDispMenuName, out l_sNegResult);
-                                    MenuCommand l_Menu = new MenuCommand(l_sDispMenuName, l_sNegResult);
+                                    l_result += GetContextMenuString(p_sNodeName, p_sNodeSource, l_sContextAction, out l_sDispMenuName, out l_sOnClickMethod);
+                                    MenuCommand l_Menu = new MenuCommand(l_sDispMenuName, l_sOnClickMethod);
 
                                     if (l_Menu != null)
                                     {
@@ -1029,8 +1029,8 @@ namespace Welririx.Billing
                     {
                         l_sContextAction = Core.ServerApplication.Strings.LoadLocalString("REMOVE", this);
 
-                        l_result += GetContextMenuString(p_sNodeName, p_sNodeSource, l_sContextAction, out l_sDispMenuName, out l_sNegResult);
-                        MenuCommand l_Menu = new MenuCommand(l_sDispMenuName, l_sNegResult);
+                        l_result += GetContextMenuString(p_sNodeName, p_sNodeSource, l_sContextAction, out l_sDispMenuName, out l_sOnClickMethod);
+                        MenuCommand l_Menu = new MenuCommand(l_sDispMenuName, l_sOnClickMethod);
                         if (l_Menu != null)
                         {
                             l_ContextMenuCommands.Add(l_Menu);
@@ -1322,7 +1322,7 @@ namespace Welririx.Billing
         /// <summary>
         /// this method gets the node source of the child nodes and check if all the WAAccountSchemes are 
         /// already exist for the selected node. returns p_bAllowCreate - flag to display the create context menu
-        /// and p_slNodeName - node name to use in create context menu 
+        /// and p_sNodeName - node name to use in create context menu 
         /// </summary>
         /// <param name="p_sNodeID"></param>
         /// <param name="p_sNodeSource"></param>
